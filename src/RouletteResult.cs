@@ -1,7 +1,6 @@
 using LitJson;
 using UnityEngine;
 using UnityMultiLanguage;
-using Regulus.Utility;
 
 /// <summary>
 /// One row of the player's prize history, filled from a record sent by the server.
