@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback that receives a result code.
+/// </summary>
+public delegate void CallbackInt(int value);

@@ -1,0 +1,19 @@
+/// <summary>
+/// One shared instance of T, made the first time Instance is read.
+/// </summary>
+public class Singleton<T> where T : class, new()
+{
+    private static T s_instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (s_instance == null)
+            {
+                s_instance = new T();
+            }
+            return s_instance;
+        }
+    }
+}
