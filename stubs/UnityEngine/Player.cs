@@ -43,6 +43,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of dt seconds.</summary>
         public static void Step(float dt)
         {
+            WWW.WaitInFlight();
             Time.deltaTime = dt;
             Time.time += dt;
             Time.frameCount++;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm: a real HTTP POST of the form's fields, url-encoded, that
 // completes in the background; the caller polls isDone as Unity scripts do.
+using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -17,12 +18,23 @@ namespace UnityEngine
     public class WWW
     {
         static readonly System.Net.Http.HttpClient s_client = new System.Net.Http.HttpClient();
+        static readonly List<Task> s_inFlight = new List<Task>();
         readonly Task<string> m_task;
 
         public WWW(string url, WWWForm form)
         {
             this.url = url;
             m_task = Post(url, form ?? new WWWForm());
+            lock (s_inFlight) s_inFlight.Add(m_task);
+        }
+
+        /// <summary>The network here is the loopback: a frame starts once the requests sent have their answers.</summary>
+        internal static void WaitInFlight()
+        {
+            Task[] tasks;
+            lock (s_inFlight) { tasks = s_inFlight.ToArray(); s_inFlight.Clear(); }
+            try { Task.WaitAll(tasks, 10000); }
+            catch (AggregateException) { }
         }
 
         async Task<string> Post(string url, WWWForm form)

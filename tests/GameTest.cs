@@ -1,0 +1,76 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from a clean engine, PlayerPrefs, UI root, device and server state; one stand-in
+/// server serves the whole run on a free loopback port that the settings are pointed at.
+/// </summary>
+public abstract class GameTest
+{
+    static readonly string s_url = FreeUrl();
+    protected static readonly GameServer.Server Server = StartServer();
+
+    static string FreeUrl()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return "http://127.0.0.1:" + port + "/";
+    }
+
+    static GameServer.Server StartServer()
+    {
+        GameServer.Server server = new GameServer.Server(s_url);
+        server.Start();
+        return server;
+    }
+
+    protected GameTest()
+    {
+        Player.Reset();
+        PlayerPrefs.DeleteAll();
+        Server.Reset();
+        Server.State.Now = () => Time.time;
+        Application.LoadLevel(string.Empty);
+        UICamera.selectedObject = null;
+        SystemInfo.deviceUniqueIdentifier = "test-" + Guid.NewGuid().ToString("N");
+        Client.m_strPassPortLoginURL = s_url;
+        Client.m_strPassPortPayURL = s_url;
+        Client.m_strArcadeURL = s_url;
+    }
+
+    protected static GameClient Client { get { return GameClient.Instance; } }
+
+    protected static GameObject Open(string layer)
+    {
+        GameObject obj = UISystem.Instance.CreateLayer(layer);
+        Player.Step(Player.FrameTime);
+        return obj;
+    }
+
+    /// <summary>Clicks as the host does, then plays 0.2 s.</summary>
+    protected static void Click(string path, string message = null)
+    {
+        GameObject obj = Host.Find(path);
+        Assert.True(obj != null, "no active object at " + path);
+        Host.Click(obj, message);
+        Player.Run(0.2f);
+    }
+
+    protected static GameObject Find(string path) { return Host.Find(path); }
+
+    protected static string Text(string path)
+    {
+        GameObject obj = Host.Find(path);
+        Assert.True(obj != null, "no active object at " + path);
+        return obj.GetComponent<UILabel>().text;
+    }
+
+    protected static string Sprite(string path) { return Host.Find(path).GetComponent<UISprite>().spriteName; }
+}
