@@ -71,6 +71,12 @@ public class GameClient : MonoBehaviour
         s_instance = this;
     }
 
+    void Start()
+    {
+        // The passport SDK takes its URLs from these settings.
+        Singleton<IfreeSDK>.Instance.InitIfreeSDK();
+    }
+
     public void LoadScene(string name)
     {
         Application.LoadLevel(name);

@@ -222,16 +222,15 @@ public class SetNickInterface : MonoBehaviour
 
     void OnClickRandom()
     {
-        // Range(int, int) excludes its upper bound, so Count - 1 never selects the last entry; for
-        // example, with 10 names, indexes 0 to 8 can be picked.
-        String lastName = m_objLastNameTable["name"][UnityEngine.Random.Range(0, m_objLastNameTable["name"].Count - 1)].ToString();
+        // Range(int, int) excludes its upper bound, so Count lets every entry be picked.
+        String lastName = m_objLastNameTable["name"][UnityEngine.Random.Range(0, m_objLastNameTable["name"].Count)].ToString();
         if (m_n32Sex == 0)
         {
-            lastName = lastName + m_objManNameTable["name"][UnityEngine.Random.Range(0, m_objManNameTable["name"].Count - 1)].ToString();
+            lastName = lastName + m_objManNameTable["name"][UnityEngine.Random.Range(0, m_objManNameTable["name"].Count)].ToString();
         }
         else
         {
-            lastName = lastName + m_objWomanNameTable["name"][UnityEngine.Random.Range(0, m_objWomanNameTable["name"].Count - 1)].ToString();
+            lastName = lastName + m_objWomanNameTable["name"][UnityEngine.Random.Range(0, m_objWomanNameTable["name"].Count)].ToString();
         }
         m_objName.text = lastName;
     }
