@@ -26,16 +26,17 @@ public static class Host
     }
 
     /// <summary>
-    /// A tap: the object becomes the selection; OnClick goes to it alone when its collider (if any)
-    /// is on; a named message goes to the nearest object upwards that has such a method.
+    /// A tap, where the object's collider (if any) is on: the object becomes the selection; OnClick
+    /// goes to it alone; a named message goes to the nearest object upwards that has such a method.
     /// </summary>
     public static void Click(GameObject obj, string message)
     {
+        Collider collider = obj.GetComponent<Collider>();
+        if (collider != null && !collider.enabled) return;
         UICamera.selectedObject = obj;
         if (message == null)
         {
-            Collider collider = obj.GetComponent<Collider>();
-            if (collider == null || collider.enabled) obj.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            obj.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
             return;
         }
         for (Transform t = obj.transform; t != null; t = t.parent)

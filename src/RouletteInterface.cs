@@ -315,5 +315,6 @@ public class RouletteInterface : MonoBehaviour {
     }
 
     void OnClickRecords() {
+        UISystem.Instance.CreateLayer("PlayGround/Roulette/RouletteMyRecords");
     }
 }

@@ -45,6 +45,20 @@ public abstract class GameTest
         Client.m_strArcadeURL = s_url;
     }
 
+    /// <summary>A new player signs in on the device and takes a nickname, through the login screens.</summary>
+    protected static GameServer.User SignIn()
+    {
+        Open("LoginRegister/LoginRegisterUI");
+        Click("LoginRegisterUI/UDID", "OnClickUDIDLogin");
+        Player.Run(3.2f);
+        Host.Find("SetNickUI/Center/Name").GetComponent<UIInput>().text = "Arthur";
+        Click("SetNickUI/Center/Start", "OnClickStart");
+        UISystem.Instance.Backward(Find("SetNickUI"));
+        UISystem.Instance.Backward(Find("LoginRegisterUI"));
+        Player.Step(Player.FrameTime);
+        return Server.State.Users[UserPassportData.Uid];
+    }
+
     protected static GameClient Client { get { return GameClient.Instance; } }
 
     protected static GameObject Open(string layer)
