@@ -292,7 +292,9 @@ public class RouletteInterface : MonoBehaviour {
 
     public void OnRollStop() {
         m_eCurrState = Status.Stat_Result;
-        m_n32TempTokens = m_n32TempTokens;
+        // The balance the prize answer gave is the one the next round starts from.
+        Singleton<PlayGroundData>.Instance.m_n32Tokens = m_n32TempTokens;
+        m_pobjTokens.text = m_n32TempTokens.ToString();
         // The finished result stays on screen for 6 seconds before the next round begins.
         GameClient.Instance.NextTick(BeginRound, 6f);
     }

@@ -134,12 +134,14 @@ public class RouletteRecords : MonoBehaviour
         if( m_n32CurID + 1 > m_n32IDMax ){
             return;
         }
-        // Loads the bets of the next record, index m_n32CurID, before the counter goes up. Entries
-        // are written without clearing, so slots missing from that record keep their old values.
+        // Loads the bets of the next record, index m_n32CurID, before the counter goes up, in place
+        // of the shown record's, and tells the slots.
+        m_dictBetTable.Clear();
         for (int i = 0; i < m_JsData[m_n32CurID]["antes"].Count; i++) 
                 {
                     SetBetTable(System.Int32.Parse(m_JsData[m_n32CurID]["antes"][i]["id"].ToString()), System.Int32.Parse(m_JsData[m_n32CurID]["antes"][i]["token"].ToString()));
                 }
+        BroadcastMessage("OnRefreshTokens", SendMessageOptions.DontRequireReceiver);
         m_n32CurID ++;
         m_strlabelHint.Format(m_n32CurID.ToString(),  m_n32IDMax.ToString()  );
         m_strLabelLeft.Format(m_JsData[m_n32CurID -1]["prize"]["bigPrize"].ToString());
@@ -151,10 +153,12 @@ public class RouletteRecords : MonoBehaviour
             return;
         }
         // The previous record is at index m_n32CurID-2 because the current id is 1-based.
+        m_dictBetTable.Clear();
         for (int i = 0; i < m_JsData[ m_n32CurID - 2  ]["antes"].Count; i++)
                 {
                     SetBetTable(System.Int32.Parse(m_JsData[m_n32CurID - 2]["antes"][i]["id"].ToString()), System.Int32.Parse(m_JsData[m_n32CurID - 2]["antes"][i]["token"].ToString()));
                 }
+        BroadcastMessage("OnRefreshTokens", SendMessageOptions.DontRequireReceiver);
         m_n32CurID --;
         m_strlabelHint.Format(m_n32CurID.ToString(),  m_n32IDMax.ToString()  );
         m_strLabelLeft.Format(m_JsData[m_n32CurID -1]["prize"]["bigPrize"].ToString());

@@ -26,7 +26,7 @@ namespace GameServer
 
     public class State
     {
-        public const int Exchange = 10, BetTime = 30, Interval = 15, Period = BetTime + Interval;
+        public const int Exchange = 10, BetTime = 60, Interval = 15, Period = BetTime + Interval;
         static readonly System.Diagnostics.Stopwatch s_clock = System.Diagnostics.Stopwatch.StartNew();
 
         /// <summary>Seconds of the roulette's clock; the host and the tests hand in the game's time.</summary>
@@ -52,7 +52,8 @@ namespace GameServer
             new Prize { id = 3, type = 3, tid = "0", token = 100, leftnum = -1, num = 1000 }
         };
         readonly Dictionary<int, Dictionary<string, Dictionary<int, int>>> m_bets = new Dictionary<int, Dictionary<string, Dictionary<int, int>>>();
-        readonly Dictionary<int, int> m_prizes = new Dictionary<int, int>();
+        /// <summary>The prize slot drawn for each round.</summary>
+        public readonly Dictionary<int, int> RoundPrizes = new Dictionary<int, int>();
         readonly HashSet<string> m_paid = new HashSet<string>();
         readonly Random m_random = new Random();
 
@@ -240,7 +241,7 @@ namespace GameServer
         string SetAnte(User user, JsonData antes)
         {
             int round = Round;
-            if (m_prizes.ContainsKey(round)) return Refuse("round over");
+            if (RoundPrizes.ContainsKey(round)) return Refuse("round over");
             Dictionary<int, int> bets = BetsOf(user, round);
             Dictionary<int, int> next = new Dictionary<int, int>();
             foreach (JsonData ante in antes)
@@ -262,7 +263,7 @@ namespace GameServer
         {
             if (Now() < (round - 1) * Period + BetTime) return Refuse("betting still open");
             int prize;
-            if (!m_prizes.TryGetValue(round, out prize)) m_prizes[round] = prize = m_random.Next(101, 113);
+            if (!RoundPrizes.TryGetValue(round, out prize)) RoundPrizes[round] = prize = m_random.Next(101, 113);
             Dictionary<int, int> bets = BetsOf(user, round);
             if (bets.Count > 0 && m_paid.Add(round + "/" + user.Uid))
             {

@@ -47,20 +47,15 @@ namespace UnityEngine
             Time.deltaTime = dt;
             Time.time += dt;
             Time.frameCount++;
-            foreach (GameObject obj in s_objects.ToArray())
+            MonoBehaviour[] behaviours = Behaviours();
+            foreach (MonoBehaviour mb in behaviours.Where(b => !b.m_bStarted))
             {
-                foreach (Component c in obj.m_components.ToArray())
-                {
-                    MonoBehaviour mb = c as MonoBehaviour;
-                    if (mb == null || !mb.enabled || mb.m_bDestroyed || !obj.activeInHierarchy) continue;
-                    if (!mb.m_bStarted)
-                    {
-                        mb.m_bStarted = true;
-                        Message.Call(mb, "Start", null);
-                        if (!mb.enabled || !obj.activeInHierarchy) continue;
-                    }
-                    Message.Call(mb, "Update", null);
-                }
+                mb.m_bStarted = true;
+                Message.Call(mb, "Start", null);
+            }
+            foreach (MonoBehaviour mb in behaviours.Where(b => b.m_bStarted && b.enabled && !b.m_bDestroyed && b.gameObject.activeInHierarchy))
+            {
+                Message.Call(mb, "Update", null);
             }
             foreach (var invoke in s_invokes.Where(i => i.due <= Time.time).ToArray())
             {
@@ -71,18 +66,27 @@ namespace UnityEngine
             s_destroyed.Clear();
         }
 
+        /// <summary>The enabled behaviours of the active objects, Start then Update running over them.</summary>
+        static MonoBehaviour[] Behaviours()
+        {
+            return s_objects.Where(o => o.activeInHierarchy).SelectMany(o => o.m_components.OfType<MonoBehaviour>())
+                            .Where(b => b.enabled && !b.m_bDestroyed).ToArray();
+        }
+
         /// <summary>Runs frames of 1/30 s for the given seconds.</summary>
         public static void Run(float seconds)
         {
             for (float t = 0; t < seconds - 0.0001f; t += FrameTime) Step(FrameTime);
         }
 
-        /// <summary>Destroys every object of the scene, those kept across loads too: a fresh start for a test.</summary>
+        /// <summary>Destroys every object of the scene, those kept across loads too, and starts the clock again: a fresh start for a test.</summary>
         public static void Reset()
         {
             foreach (GameObject obj in s_objects.ToArray()) DestroyNow(obj);
             s_destroyed.Clear();
             s_invokes.Clear();
+            Time.time = 0;
+            Time.frameCount = 0;
         }
 
         static void DestroyNow(Object obj)
