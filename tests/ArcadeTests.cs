@@ -4,13 +4,6 @@ using Xunit;
 
 public class ArcadeTests : GameTest
 {
-    static string[] Column(string layer, string label)
-    {
-        Transform grid = Find(layer + "/Scroll/Grid").transform;
-        return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i))
-            .Where(t => t.gameObject.activeSelf).Select(t => t.Find(label).GetComponent<UILabel>().text).ToArray();
-    }
-
     [Fact]
     public void HallListsGamesPicksOneAndOpensItsScreens()
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -84,6 +85,14 @@ public abstract class GameTest
         GameObject obj = Host.Find(path);
         Assert.True(obj != null, "no active object at " + path);
         return obj.GetComponent<UILabel>().text;
+    }
+
+    /// <summary>The texts of one label of each shown row of a layer's list.</summary>
+    protected static string[] Column(string layer, string label)
+    {
+        Transform grid = Find(layer + "/Scroll/Grid").transform;
+        return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i))
+            .Where(t => t.gameObject.activeSelf).Select(t => t.Find(label).GetComponent<UILabel>().text).ToArray();
     }
 
     protected static string Sprite(string path) { return Host.Find(path).GetComponent<UISprite>().spriteName; }

@@ -6,12 +6,6 @@ public class SocialTests : GameTest
 {
     const string Rows = "FriendApplyInterface/Scroll/Grid/";
 
-    static string[] Names()
-    {
-        Transform grid = Find("FriendApplyInterface/Scroll/Grid").transform;
-        return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).Find("Name").GetComponent<UILabel>().text).ToArray();
-    }
-
     static GameServer.User OpenRequests()
     {
         GameServer.User me = SignIn();
@@ -39,7 +33,7 @@ public class SocialTests : GameTest
     public void RequestsAreSelectedOneAtATimeAgreedAndRejected()
     {
         GameServer.User me = OpenRequests();
-        Assert.Equal(new[] { "Lancelot", "Morgana", "Percival" }, Names());
+        Assert.Equal(new[] { "Lancelot", "Morgana", "Percival" }, Column("FriendApplyInterface", "Name"));
         Assert.Equal("3/20", Text("FriendApplyInterface/Count"));
 
         Click(Rows + "000");
@@ -49,12 +43,12 @@ public class SocialTests : GameTest
         Click("FriendApplyInterface/Agree", "OnAgree");
         Assert.Equal(4, me.FriendCnt);
         Assert.Equal("4/20", Text("FriendApplyInterface/Count"));
-        Assert.Equal(new[] { "Lancelot", "Percival" }, Names());
+        Assert.Equal(new[] { "Lancelot", "Percival" }, Column("FriendApplyInterface", "Name"));
         Assert.Equal("4/20", Text("FriendListInterface/Count"));
 
         Click(Rows + "001");
         Click("FriendApplyInterface/Reject", "OnDelete");
-        Assert.Equal(new[] { "Lancelot" }, Names());
+        Assert.Equal(new[] { "Lancelot" }, Column("FriendApplyInterface", "Name"));
         Assert.Equal(4, me.FriendCnt);
     }
 
@@ -74,7 +68,7 @@ public class SocialTests : GameTest
         UserData.Instance.Info.FriendCountMax = 20;
         me.FriendApplys.RemoveAt(0);
         Click("FriendApplyInterface/Agree", "OnAgree");
-        Assert.Equal(new[] { "Lancelot", "Morgana", "Percival" }, Names());
+        Assert.Equal(new[] { "Lancelot", "Morgana", "Percival" }, Column("FriendApplyInterface", "Name"));
         Assert.Equal("blue", Sprite(Rows + "000"));
         Assert.Equal(3, me.FriendCnt);
     }
