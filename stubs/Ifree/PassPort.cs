@@ -24,13 +24,8 @@ namespace Ifree
         public static string PP_LoginWebUrl;
         public static string PP_PaymentUrl;
 
-        public string GameName;
-        public Language Language;
-
         public void init(string gameName, ClientType clientType, ReleaseChannel channel, Language language)
         {
-            GameName = gameName;
-            Language = language;
         }
     }
 

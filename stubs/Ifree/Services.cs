@@ -23,7 +23,6 @@ namespace Ifree.Model
 
     public class UserInfo
     {
-        public string uid;
         public string username;
     }
 
@@ -61,7 +60,7 @@ namespace Ifree.Service
                 return;
             }
             LitJson.JsonData passport = PassPort.MakePassport(type, id);
-            UserInfo = new UserInfo { uid = (string)passport["uid"], username = (string)passport["username"] };
+            UserInfo = new UserInfo { username = (string)passport["username"] };
             callback(new ServerReturnResult { returnCode = 0, returnObjs = passport.ToJson() });
         }
 
@@ -125,9 +124,7 @@ namespace Ifree.Service
         GSService m_gs;
 
         public static PPServiceManager GetInstance() { return s_instance; }
-        public PPConfigs Configs { get; private set; }
-
-        public void Init(PPConfigs configs) { Configs = configs; }
+        public void Init(PPConfigs configs) { }
         public void InitUserService(object state) { m_user = new UserService(); }
         public void InitPaymentService(object state) { m_payment = new PaymentService(); }
         public void InitGSService(object state) { m_gs = new GSService(); }

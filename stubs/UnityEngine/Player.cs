@@ -24,12 +24,6 @@ namespace UnityEngine
 
         internal static void Register(GameObject obj) { s_objects.Add(obj); }
 
-        /// <summary>The scene's objects that have no parent, in creation order.</summary>
-        public static GameObject[] Roots
-        {
-            get { return s_objects.Where(o => o.transform.parent == null && !o.m_bDestroyed).ToArray(); }
-        }
-
         internal static void Destroy(Object obj)
         {
             if (obj != null && !s_destroyed.Contains(obj)) s_destroyed.Add(obj);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs: string and int values kept in memory and written to a JSON file
+// Stand-in for Unity's PlayerPrefs: string values kept in memory and written to a JSON file
 // (PlayerPrefs.json beside the program) by Save.
 using System;
 using System.Collections.Generic;
@@ -36,14 +36,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out value) ? value : defaultValue;
         }
         public static void SetString(string key, string value) { Values[key] = value; }
-
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue)
-        {
-            int value;
-            return int.TryParse(GetString(key, null), out value) ? value : defaultValue;
-        }
-        public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
 
         public static void DeleteKey(string key) { Values.Remove(key); }
 

@@ -9,7 +9,6 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x * f, a.y * f, a.z * f); }
@@ -27,7 +26,6 @@ namespace UnityEngine
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color Lerp(Color x, Color y, float t)
         {
@@ -72,12 +70,11 @@ namespace UnityEngine
     public static class Application
     {
         public static string loadedLevelName { get; private set; } = string.Empty;
-        public static bool isQuitting { get; private set; }
 
         /// <summary>Scenes are not part of this project: loading one only changes the loaded name.</summary>
         public static void LoadLevel(string name) { loadedLevelName = name; }
 
-        public static void Quit() { isQuitting = true; }
+        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class SystemInfo

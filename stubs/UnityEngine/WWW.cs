@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             m_task = Post(url, form ?? new WWWForm());
             lock (s_inFlight) s_inFlight.Add(m_task);
         }
@@ -46,7 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return m_task.IsCompleted; } }
         public string text { get { return m_task.IsCompletedSuccessfully ? m_task.Result : string.Empty; } }
         public string error
