@@ -330,8 +330,8 @@ public class IfreeSDK : Singleton<IfreeSDK>
                 UserSettings.SNSToken = sinaPlugin.token;
             });
             DebugLog.Log(ret);
-            // A response that is not JSON is swallowed and the callback never fires. A non-integer
-            // "error_code" would throw from int.Parse, which this catch does not cover.
+            // A response that is not JSON reports -1. A non-integer "error_code" would throw from
+            // int.Parse, which this catch does not cover.
             try
             {
                 JsonData jd = JsonMapper.ToObject(ret);
@@ -348,6 +348,7 @@ public class IfreeSDK : Singleton<IfreeSDK>
             }
             catch (JsonException)
             {
+                GameClient.Instance.NextTick(cb, -1, 0f);
             }
         });
     }

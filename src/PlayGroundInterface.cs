@@ -106,8 +106,10 @@ public class PlayGroundInterface : MonoBehaviour {
         }
 
         m_Grid.Reposition();
+        m_objDraggablePanel.ResetPosition();
 
-        // Scroll offsets in Update are measured from this panel position taken after layout.
+        // Scroll offsets in Update are measured from this panel position taken after layout, with
+        // the panel back at the top where the rebuilt rows start.
         m_fOrignalY = m_objPanel.transform.localPosition.y;
         m_fLastY = m_objPanel.transform.localPosition.y;
         UISystem.Instance.OnLoadOK(gameObject);

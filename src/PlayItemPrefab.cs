@@ -25,15 +25,24 @@ public class PlayItemPrefab : MonoBehaviour {
         // "arcade_g2_name".
         m_strlabelTitle.text = Singleton<LanguageSystem>.Instance.IDTable.GetUIString("arcade_g" + m_ID + "_name");
 
-        // The description and time range are shown for every stat except "3".
+        // The description and time range are shown for every stat except "3", which shows none; a
+        // reused row must not keep the last game's text.
         if (data["stat"].ToString() != "3") {
             m_strlabelContent.text = Singleton<LanguageSystem>.Instance.IDTable.GetUIString("arcade_g" + m_ID + "_desc") + "\n(" + Common.GetTime(data["starttime"].ToString()) + "-" + Common.GetTime(data["endtime"].ToString()) + ")";
         }
+        else {
+            m_strlabelContent.text = string.Empty;
+        }
 
-        // Only stat "1" leaves the row clickable; any other state turns off both colliders.
+        // Only stat "1" leaves the row clickable; any other state turns off both colliders, and a
+        // reused row turns them on again for an open game.
         if (data["stat"].ToString() != "1") {
             m_boxColliderBig.enabled = false;
             m_boxCollider.enabled = false;
+        }
+        else {
+            m_boxColliderBig.enabled = true;
+            m_boxCollider.enabled = true;
         }
     }
 

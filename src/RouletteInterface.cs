@@ -138,8 +138,8 @@ public class RouletteInterface : MonoBehaviour {
             // joins in the lock phase with that many seconds left.
             int _waittime = int.Parse(ret.Data["waittime"].ToString());
             if (_waittime > 0) {
-                m_fLeftTime = _waittime;
                 Lock();
+                m_fLeftTime = _waittime;
             } else {
                 BeginRound();
             }

@@ -38,6 +38,29 @@ public class ArcadeTests : GameTest
     }
 
     [Fact]
+    public void ReusedHallRowsTakeEachGamesStateAndARefreshStartsAtTheTop()
+    {
+        SignIn();
+        Server.State.GameStats = Enumerable.Range(1, 20).ToDictionary(id => id, id => id == 3 || id == 11 ? 3 : 1);
+        Open("PlayGround/PlayGroundInterface");
+        Player.Run(0.2f);
+        UIDraggablePanel scroll = Find("PlayGroundInterface/Scroll").GetComponent<UIDraggablePanel>();
+        scroll.MoveRelative(new Vector3(0, 600, 0));
+        Player.Step(Player.FrameTime);
+        Assert.Equal(string.Empty, Text("PlayGroundInterface/Scroll/Grid/000/Content"));
+        Click("PlayGroundInterface/Scroll/Grid/002", "OnClickItem");
+        Assert.Equal("blue", Sprite("PlayGroundInterface/Scroll/Grid/002/Background"));
+
+        scroll.MoveRelative(new Vector3(0, 600, 0));
+        Player.Step(Player.FrameTime);
+        Click("PlayGroundInterface/Refresh", "OnRefresh");
+        scroll.MoveRelative(new Vector3(0, 1200, 0));
+        Player.Step(Player.FrameTime);
+        Assert.Equal(new[] { "9", "10", "11", "12", "13" },
+                     InView("PlayGroundInterface").Select(t => t.GetComponent<PlayItemPrefab>().GetID()).OrderBy(int.Parse));
+    }
+
+    [Fact]
     public void HallClosesWhenTheArcadeRefuses()
     {
         SignIn();
@@ -133,6 +156,20 @@ public class ArcadeTests : GameTest
         Click("TiptopCardDetails/Close", "OnClickClose");
         Click(list + "000/Tex", "OnClickTex");
         Assert.Equal("100 / 300 / 2", Text("TiptopCardDetails/Info"));
+        Click("TiptopCardDetails/Close", "OnClickClose");
+
+        Server.State.Prizes.AddRange(Enumerable.Range(4, 17).Select(id => new GameServer.Prize { id = id, type = 3, tid = "0", token = 10, leftnum = -1, num = 10 }));
+        UIDraggablePanel scroll = Find("ExchangeAwardInterface/Scroll").GetComponent<UIDraggablePanel>();
+        foreach (string row in new[] { "002", null })
+        {
+            Click(list + (row ?? InView("ExchangeAwardInterface")[0].name), "OnClickItem");
+            Click("ExchangeAwardInterface/Buy", "OnClickBuy");
+            Click("Agree_Cancel_MsgBox/Agree", "OnClickAgree");
+            scroll.MoveRelative(new Vector3(0, 1200, 0));
+            Player.Step(Player.FrameTime);
+        }
+        Assert.Equal(new[] { "9", "10", "11", "12", "13" },
+                     InView("ExchangeAwardInterface").Select(t => t.GetComponent<TokenAwardPrefab>().GetID()).OrderBy(int.Parse));
     }
 
     [Fact]

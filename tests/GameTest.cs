@@ -95,5 +95,14 @@ public abstract class GameTest
             .Where(t => t.gameObject.activeSelf).Select(t => t.Find(label).GetComponent<UILabel>().text).ToArray();
     }
 
+    /// <summary>The shown rows of a layer's list that lie inside its panel's clip.</summary>
+    protected static Transform[] InView(string layer)
+    {
+        UIPanel panel = Find(layer + "/Scroll").GetComponent<UIPanel>();
+        Transform grid = Find(layer + "/Scroll/Grid").transform;
+        return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i))
+            .Where(t => t.gameObject.activeSelf && Mathf.Abs(t.localPosition.y - panel.clipRange.y) <= panel.clipRange.w / 2).ToArray();
+    }
+
     protected static string Sprite(string path) { return Host.Find(path).GetComponent<UISprite>().spriteName; }
 }
