@@ -44,18 +44,14 @@ public class ArcadeTests : GameTest
         Server.State.GameStats = Enumerable.Range(1, 20).ToDictionary(id => id, id => id == 3 || id == 11 ? 3 : 1);
         Open("PlayGround/PlayGroundInterface");
         Player.Run(0.2f);
-        UIDraggablePanel scroll = Find("PlayGroundInterface/Scroll").GetComponent<UIDraggablePanel>();
-        scroll.MoveRelative(new Vector3(0, 600, 0));
-        Player.Step(Player.FrameTime);
+        Drag("PlayGroundInterface", 600);
         Assert.Equal(string.Empty, Text("PlayGroundInterface/Scroll/Grid/000/Content"));
         Click("PlayGroundInterface/Scroll/Grid/002", "OnClickItem");
         Assert.Equal("blue", Sprite("PlayGroundInterface/Scroll/Grid/002/Background"));
 
-        scroll.MoveRelative(new Vector3(0, 600, 0));
-        Player.Step(Player.FrameTime);
+        Drag("PlayGroundInterface", 600);
         Click("PlayGroundInterface/Refresh", "OnRefresh");
-        scroll.MoveRelative(new Vector3(0, 1200, 0));
-        Player.Step(Player.FrameTime);
+        Drag("PlayGroundInterface", 1200);
         Assert.Equal(new[] { "9", "10", "11", "12", "13" },
                      InView("PlayGroundInterface").Select(t => t.GetComponent<PlayItemPrefab>().GetID()).OrderBy(int.Parse));
     }
@@ -107,12 +103,10 @@ public class ArcadeTests : GameTest
         Assert.Equal("Rival01", Text("TokenRankInterface/Scroll/Grid/000/Name"));
         Assert.NotNull(Find("TokenRankInterface/Scroll/Grid/000/Head").GetComponent<UITexture>().mainTexture);
 
-        Find("TokenRankInterface/Scroll").GetComponent<UIDraggablePanel>().MoveRelative(new Vector3(0, 400, 0));
-        Player.Step(Player.FrameTime);
+        Drag("TokenRankInterface", 400);
         Assert.Equal(new[] { "4", "5", "6", "7", "8", "9", "10", "11", "12", "13" }, Column("TokenRankInterface", "Rank").OrderBy(int.Parse));
 
-        Find("TokenRankInterface/Scroll").GetComponent<UIDraggablePanel>().MoveRelative(new Vector3(0, -400, 0));
-        Player.Step(Player.FrameTime);
+        Drag("TokenRankInterface", -400);
         Assert.Equal(Enumerable.Range(1, 8).Select(i => i.ToString()), Column("TokenRankInterface", "Rank").OrderBy(int.Parse).Take(8));
 
         Click("TokenRankInterface/Top", "OnClickTop");
@@ -159,14 +153,12 @@ public class ArcadeTests : GameTest
         Click("TiptopCardDetails/Close", "OnClickClose");
 
         Server.State.Prizes.AddRange(Enumerable.Range(4, 17).Select(id => new GameServer.Prize { id = id, type = 3, tid = "0", token = 10, leftnum = -1, num = 10 }));
-        UIDraggablePanel scroll = Find("ExchangeAwardInterface/Scroll").GetComponent<UIDraggablePanel>();
         foreach (string row in new[] { "002", null })
         {
             Click(list + (row ?? InView("ExchangeAwardInterface")[0].name), "OnClickItem");
             Click("ExchangeAwardInterface/Buy", "OnClickBuy");
             Click("Agree_Cancel_MsgBox/Agree", "OnClickAgree");
-            scroll.MoveRelative(new Vector3(0, 1200, 0));
-            Player.Step(Player.FrameTime);
+            Drag("ExchangeAwardInterface", 1200);
         }
         Assert.Equal(new[] { "9", "10", "11", "12", "13" },
                      InView("ExchangeAwardInterface").Select(t => t.GetComponent<TokenAwardPrefab>().GetID()).OrderBy(int.Parse));
@@ -183,8 +175,7 @@ public class ArcadeTests : GameTest
         Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d$", Text("RouletteMyRecords/Scroll/Grid/000/Time"));
         Assert.NotNull(Find("RouletteMyRecords/Scroll/Grid/000/Head").GetComponent<UITexture>().mainTexture);
 
-        Find("RouletteMyRecords/Scroll").GetComponent<UIDraggablePanel>().MoveRelative(new Vector3(0, 400, 0));
-        Player.Step(Player.FrameTime);
+        Drag("RouletteMyRecords", 400);
         Assert.Contains("Rival13", Column("RouletteMyRecords", "Name"));
         Click("RouletteMyRecords/Top", "OnClickTop");
         Assert.DoesNotContain("Rival13", Column("RouletteMyRecords", "Name"));

@@ -95,6 +95,13 @@ public abstract class GameTest
             .Where(t => t.gameObject.activeSelf).Select(t => t.Find(label).GetComponent<UILabel>().text).ToArray();
     }
 
+    /// <summary>Moves a layer's list as a finger would, as the host's drag does, then plays a frame.</summary>
+    protected static void Drag(string layer, float dy)
+    {
+        Find(layer + "/Scroll").GetComponent<UIDraggablePanel>().MoveRelative(new Vector3(0, dy, 0));
+        Player.Step(Player.FrameTime);
+    }
+
     /// <summary>The shown rows of a layer's list that lie inside its panel's clip.</summary>
     protected static Transform[] InView(string layer)
     {
