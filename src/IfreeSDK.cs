@@ -28,7 +28,7 @@ public class IfreeSDK : Singleton<IfreeSDK>
     private const string m_strvkAppKey = "YOUR_VK_APP_KEY";
     private const string m_strvkURL = "https://oauth.vk.com/blank.html";
 
-    private const string m_strVKTokenKey = "FacebookToken";
+    private const string m_strVKTokenKey = "VKToken";
 
 
     private UserService m_IfreeUserService;
