@@ -902,10 +902,7 @@ public class MATPlugins : MonoBehaviour
         {
             get
             {
-                string eventValue;
-                eventValue = "838622818";
-                
-                return eventValue;
+                return "838622818";
             }
         }
         public static string Open
@@ -919,40 +916,28 @@ public class MATPlugins : MonoBehaviour
         {
             get
             {
-                string eventValue;
-                eventValue = "838622822";
-
-                return eventValue;
+                return "838622822";
             }
         }
         public static string Register
         {
             get
             {
-                string eventValue;
-                eventValue = "838622866";
-
-                return eventValue;
+                return "838622866";
             }
         }
         public static string Tutorialfinish
         {
             get
             {
-
-                string eventValue;
-                eventValue = "838869682";
-
-                return eventValue;
+                return "838869682";
             }
         }
         public static string Update
         {
             get
             {
-                string eventValue;
-                eventValue = "838622820";
-                return eventValue;
+                return "838622820";
             }
         }
     }
