@@ -76,7 +76,7 @@ public class AddTokensInterface : MonoBehaviour
 
         // Cash and tokens change only by the amounts the server reports, not the values shown
         // here.
-        UserData.Instance.Info.Cash -= int.Parse(res.Data["crystalCount"].ToString()); ;
+        UserData.Instance.Info.Cash -= int.Parse(res.Data["crystalCount"].ToString());
         Singleton<PlayGroundData>.Instance.m_n32Tokens += int.Parse(res.Data["num"].ToString());
     }
 }

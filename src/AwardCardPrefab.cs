@@ -13,7 +13,7 @@ public class AwardCardPrefab : MonoBehaviour
     public UILabel m_labelCost;
     public StarNumManager m_StarNumManager;
     public UILabel m_labelLevel;
-    private string m_n32ID;
+    private string m_strID;
 
     private GameObject m_objTabControl;
     private GameObject m_objLegionShop;
@@ -24,7 +24,7 @@ public class AwardCardPrefab : MonoBehaviour
         {
             return;
         }
-        m_n32ID = cardInfo.CardId;
+        m_strID = cardInfo.CardId;
         m_labName.text = cardInfo.CardName;
         m_labelAttack.text = cardInfo.AttackArray[0].ToString();
         m_labelHP.text = cardInfo.HpArray[0].ToString();

@@ -14,7 +14,7 @@ public class BetPanel : MonoBehaviour
             if (value < 0 || value >= m_szTokens.Length) return;
             // The old token is dimmed and its color refreshed before the index changes; the new
             // one is set to white.
-            m_szTokens[m_nCurrentToken].defaultColor = new Color(0.2f, 0.2f, 0.2f, 1.0f);
+            m_szTokens[m_nCurrentToken].defaultColor = m_colorDark;
             m_szTokens[m_nCurrentToken].UpdateColor(true, false);
             m_nCurrentToken = value;
             m_szTokens[m_nCurrentToken].defaultColor = Color.white;

@@ -29,9 +29,8 @@ public class TokenAwardPrefab : MonoBehaviour {
         // A leftnum of -1 means no limit and hides the hint; a string value is always shown.
         if ((data["leftnum"].IsInt) && ((int)data["leftnum"]) != -1 || data["leftnum"].IsString)
         {
-            string[] array = new string[] { data["leftnum"].ToString() };           
             m_strlabelHint.stringID = "arcade_left";
-            m_strlabelHint.Format(array);
+            m_strlabelHint.Format(data["leftnum"].ToString());
             m_strlabelHint.gameObject.SetActive(true);
             // The [ff0000]...[-] wrapper is NGUI colour markup for the remaining count.
             string str = "[ff0000]" + m_strlabelHint.text + "[-]";
