@@ -98,10 +98,10 @@ public class PlayGroundInterface : MonoBehaviour {
         }
 
         // 加入列表
-        Item Item = new PlayGroundInterface.Item();
-        Item.m_n32Index = i;
-        Item.m_pobjGameObject = obj;
-        m_objRecords.Add(Item);
+        Item item = new Item();
+        item.m_n32Index = i;
+        item.m_pobjGameObject = obj;
+        m_objRecords.Add(item);
     });
         }
 

@@ -110,19 +110,19 @@ public class RouletteMyRecords : MonoBehaviour {
         
 
 
-        int _Number;
+        int index;
         if( m_fLastY < m_objPanel.transform.localPosition.y ){
             // Rows scrolled past are found from the distance; for example, 250 units with a cell
             // height of 50 gives row 5, and 2 rows of margin are kept above it.
             float y = m_objPanel.transform.localPosition.y - m_fOrignalY;
-            _Number = (int)(y / m_Grid.cellHeight);
+            index = (int)(y / m_Grid.cellHeight);
 
             m_fLastY = m_objPanel.transform.localPosition.y;
-            _Number -= 2 ; 
+            index -= 2 ; 
 
             // Rows more than 2 above the view are moved to the bottom with the next index and
             // refilled, or hidden when past the data.
-            while( m_objRecords[0].m_n32Index < _Number  ){
+            while( m_objRecords[0].m_n32Index < index  ){
                
                     Item item = m_objRecords[0];
                     m_objRecords.RemoveAt(0);
@@ -142,14 +142,14 @@ public class RouletteMyRecords : MonoBehaviour {
             
         } else if( m_fLastY > m_objPanel.transform.localPosition.y ){
             float y =  m_objPanel.transform.localPosition.y - m_fOrignalY;
-            _Number = (int)(y/m_Grid.cellHeight);
+            index = (int)(y/m_Grid.cellHeight);
 
             m_fLastY = m_objPanel.transform.localPosition.y;
-            _Number -= 2;
+            index -= 2;
             // Adding 10 sets the lowest row index to keep; rows below it are moved to the top.
-            _Number += 10;
+            index += 10;
             
-            while( m_objRecords[ m_objRecords.Count -1].m_n32Index > _Number  ){
+            while( m_objRecords[ m_objRecords.Count -1].m_n32Index > index  ){
                
                     Item item = m_objRecords[ m_objRecords.Count -1];
                     m_objRecords.RemoveAt(m_objRecords.Count-1 );
